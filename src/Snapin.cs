@@ -70,6 +70,7 @@ namespace MMCAuditConfig {
 				MenuItem refresh  = new MenuItem("Refresh cache", "Refresh cache", new MenuCommandHandler(Refresh));
 				
 				rootNode.AddTaskMenuItem(setTimeDelay);
+				rootNode.AddTaskMenuItem(refresh);
 
 
                 RootNode = rootNode;

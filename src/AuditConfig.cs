@@ -53,7 +53,7 @@ namespace MMCAuditConfig
 			}
 			catch (Exception ex)
 			{
-				status.Text = ex.Message;
+				status.Text = ex.GetBaseException().Message;
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace MMCAuditConfig
 			}
 			catch (Exception ex)
 			{
-				status.Text = ex.Message;
+				status.Text = ex.GetBaseException().Message;
 			}
 		}
 

@@ -36,8 +36,6 @@ namespace MMCAuditConfig
 		// clear drops the rows shown before, so a failed load shows none.
 		public void Init(bool clear)
 		{
-			if (clear)
-				grid.Rows.Clear();
 			try
 			{
 				ConfigElement[] stored = UtilAC.Proxy.GetConfigElements();
@@ -53,6 +51,8 @@ namespace MMCAuditConfig
 			}
 			catch (Exception ex)
 			{
+				if (clear)
+					grid.Rows.Clear();
 				status.Text = ex.GetBaseException().Message;
 			}
 		}

@@ -156,6 +156,7 @@ namespace MMCAuditConfig {
 
                 ((RootNode.Children[0] as FormNode).UserControl as AuditConfig).Init(true);
 			}
+			setTimeDelayConfDialog.Dispose();
 		}
 
 		private void CreateAuditConfigNode(){

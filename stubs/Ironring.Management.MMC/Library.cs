@@ -108,6 +108,12 @@ namespace Ironring.Management.MMC
 		public readonly ResultViewConsole ResultViewConsole = new ResultViewConsole();
 		public BaseNode RootNode;
 
+		// Without it, Mono's service calls on the UI thread can time out.
+		static SnapinBase()
+		{
+			WindowsFormsSynchronizationContext.AutoInstall = false;
+		}
+
 		public void AddImage(string resourceName)
 		{
 			images.Add(new Icon(GetType().Assembly.GetManifestResourceStream(resourceName)));

@@ -152,7 +152,7 @@ namespace MMCAuditConfig {
 				// adds it as the first child; adding another child ahead of it would break this
 				// cast.
 				this.Refresh();
-				((Control)RootNode.Snapin).Refresh();
+				RootNode.Snapin.Refresh();
 
                 ((RootNode.Children[0] as FormNode).UserControl as AuditConfig).Init(true);
 			}
@@ -202,7 +202,6 @@ namespace MMCAuditConfig {
 		protected void RootNode_OnSetToolbar(object sender, NodeEventArgs args)
 		{
 			// Create and initialize the toolbuttons
-			BaseNode node = (BaseNode)sender;
 			SetToolbarArgs toolbarArgs = (SetToolbarArgs)args;
 
 			// Some toolbar notifications carry no toolbar, so there is nothing to attach or
@@ -220,7 +219,6 @@ namespace MMCAuditConfig {
 
 		protected void RootNode_OnToolbarCommand(object sender, NodeEventArgs args)
 		{
-			BaseNode node = (BaseNode)sender;
 			ToolbarCommandArgs toolbarArgs = (ToolbarCommandArgs)args;
 			MessageBox.Show(string.Format("Toolbar button ¹ {0} pressed!",  Convert.ToString(toolbarArgs.verb)), "Node_OnToolbarCommandEvent");
 		}

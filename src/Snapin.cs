@@ -66,10 +66,10 @@ namespace MMCAuditConfig {
 				rootNode.OnDeleteEvent		+= new NodeNotificationHandler(RootNode_OnDelete); 
 
 
-				MenuItem setTimeDelay  = new MenuItem("Connection Configuration", "Connection Configuration", new MenuCommandHandler(ConnectionConfiguration));
+				MenuItem connectionConfiguration  = new MenuItem("Connection Configuration", "Connection Configuration", new MenuCommandHandler(ConnectionConfiguration));
 				MenuItem refresh  = new MenuItem("Refresh cache", "Refresh cache", new MenuCommandHandler(Refresh));
 				
-				rootNode.AddTaskMenuItem(setTimeDelay);
+				rootNode.AddTaskMenuItem(connectionConfiguration);
 				rootNode.AddTaskMenuItem(refresh);
 
 
@@ -119,11 +119,11 @@ namespace MMCAuditConfig {
 		{
 
 			Common.BO bo = new Common.BO(UtilAC.ServiceEndpointServer, UtilAC.ServiceEndpointPort, UtilAC.STSServer, UtilAC.STSPort);
-			Common.ConnectionConfigurationView setTimeDelayConfDialog = new Common.ConnectionConfigurationView(bo);
+			Common.ConnectionConfigurationView connectionConfigurationDialog = new Common.ConnectionConfigurationView(bo);
 
 			// Settings are copied back only on OK; a cancelled dialog leaves UtilAC and the
 			// endpoints as they were, even though the dialog edited bo.
-			if (setTimeDelayConfDialog.ShowDialog() == DialogResult.OK)
+			if (connectionConfigurationDialog.ShowDialog() == DialogResult.OK)
 			{
                 UtilAC.ServiceEndpointServer = bo.Server;
                 UtilAC.ServiceEndpointPort = bo.Port;
@@ -142,7 +142,7 @@ namespace MMCAuditConfig {
                 if (bo.Restart)
                     Application.Exit();
 
-                setTimeDelayConfDialog.Close();
+                connectionConfigurationDialog.Close();
 
                 // DisplayName is rebuilt from the new server and port, so the root node's label
                 // shows the new endpoint.
@@ -156,14 +156,14 @@ namespace MMCAuditConfig {
 
                 ((RootNode.Children[0] as FormNode).UserControl as AuditConfig).Init(true);
 			}
-			setTimeDelayConfDialog.Dispose();
+			connectionConfigurationDialog.Dispose();
 		}
 
 		private void CreateAuditConfigNode(){
-			FormNode messageFormat = new FormNode(this);
-			messageFormat.DisplayName = "Audit Config";
-			messageFormat.ControlType = typeof(AuditConfig);
-			this.RootNode.AddChild(messageFormat);
+			FormNode auditConfigNode = new FormNode(this);
+			auditConfigNode.DisplayName = "Audit Config";
+			auditConfigNode.ControlType = typeof(AuditConfig);
+			this.RootNode.AddChild(auditConfigNode);
 		}
 
 		protected void Refresh(object sender, BaseNode arg)

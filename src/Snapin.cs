@@ -136,7 +136,7 @@ namespace MMCAuditConfig {
                 UtilAC.ReplaceEndpoints();
                 
                 Common.Util.SetConfigSTS(UtilAC.STSServer, UtilAC.STSPort, UtilAC.DllPath, "MMCAuditConfig.dll");
-                UtilAC.RefreshPoxy();
+                UtilAC.RefreshProxy();
                 // On restart the application exits here, so none of the node or view refreshes
                 // below run.
                 if (bo.Restart)
@@ -168,7 +168,7 @@ namespace MMCAuditConfig {
 
 		protected void Refresh(object sender, BaseNode arg)
 		{
-            UtilAC.RefreshPoxy();
+            UtilAC.RefreshProxy();
 		}
 
 

@@ -24,10 +24,10 @@ namespace MMCAuditConfig
 			ServiceEndpointPort = address.Port;
 			STSServer = config.AppSettings.Settings["STSServer"].Value;
 			STSPort = int.Parse(config.AppSettings.Settings["STSPort"].Value);
-			RefreshPoxy();
+			RefreshProxy();
 		}
 
-		public static void RefreshPoxy()
+		public static void RefreshProxy()
 		{
 			EndpointAddress address = new EndpointAddress(Endpoints(OpenConfig())[0].Address);
 			Proxy = new ChannelFactory<IAuditConfigService>(new BasicHttpBinding(), address).CreateChannel();

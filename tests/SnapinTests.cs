@@ -19,7 +19,7 @@ public class SnapinTests : IDisposable
 	{
 		File.WriteAllText(configPath, config);
 		UtilAC.ServiceEndpointPort = 8080;
-		UtilAC.RefreshPoxy();
+		UtilAC.RefreshProxy();
 	}
 
 	private ServiceHost Host(int port, params ConfigElement[] elements)
